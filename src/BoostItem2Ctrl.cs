@@ -100,7 +100,7 @@ public class BoostItem2Ctrl : MonoBehaviour {
             m_playerctrl.Speed = Speed;
             m_playerctrl.Height = Height;
             m_playerctrl.PushJump();
-            m_playerctrl.ChangeAni(PlayerCtrl.PLAYER_STATE.BOOSTER);
+            m_playerctrl.ChangeAni((int)PlayerCtrl.PLAYER_STATE.BOOSTER);
 
             this.gameObject.SetActive(false);
         }

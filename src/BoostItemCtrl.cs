@@ -78,7 +78,7 @@ public class BoostItemCtrl : MonoBehaviour {
         m_playerctrl.Speed = Speed;
         m_playerctrl.Height = Height;
         m_playerctrl.PushJump();
-        m_playerctrl.ChangeAni(PlayerCtrl.PLAYER_STATE.BOOSTER);
+        m_playerctrl.ChangeAni((int)PlayerCtrl.PLAYER_STATE.BOOSTER);
     }
 
     void OnTriggerStay(Collider other)

@@ -1,6 +1,13 @@
 using UnityEngine;
 using System.Collections;
 
+[System.Serializable]
+public class BGColor
+{
+	public int TargetCount;
+	public Color Color;
+}
+
 public class FootManager : MonoBehaviour 
 {
 	public exSprite BG;

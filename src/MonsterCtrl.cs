@@ -371,7 +371,7 @@ public class MonsterCtrl : MonoBehaviour {
 	}
 
 	bool DeadCheck() {
-		SoundCtrl.PlaySound( (int)SoundCtrl.SOUND.HIT );
+		SoundCtrl.PlaySound( (int)SOUND_INDEX.HIT );
 
 		m_DeadCount--;
 
@@ -492,7 +492,7 @@ public class MonsterCtrl : MonoBehaviour {
 				yield break;
 			}
 
-			SoundCtrl.PlaySound( (int)SoundCtrl.SOUND.NAVI );
+			SoundCtrl.PlaySound( (int)SOUND_INDEX.NAVI );
 
 			yield return new WaitForSeconds( 0.5f );
 		}

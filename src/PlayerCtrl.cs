@@ -9,7 +9,17 @@ public class PlayerCtrl : MonoBehaviour
         BOOSTER,
         GOD,
         DEAD,
+        NORMAL = NONE,
+        MOVE = NONE,
     };
+
+    public enum PLAYER_STATE
+    {
+        NORMAL,
+        JUMP,
+        BOOSTER,
+        DEAD,
+    }
 
     public enum ITEM_STATE
     {

@@ -1,5 +1,15 @@
 using UnityEngine;
 
+// A clip's index in SoundCtrl.SoundFiles.
+public enum SOUND_INDEX
+{
+	COIN_ITEM = 1,
+	LOW_BATTERY = 2,
+	CRASH = 5,
+	HIT = 6,
+	NAVI = 8,
+}
+
 [RequireComponent(typeof(AudioSource))]
 public class SoundCtrl : MonoBehaviour 
 {

@@ -1,6 +1,13 @@
 using UnityEngine;
 using System.Collections;
 
+[System.Serializable]
+public class ListItem {
+	public string Name;
+	public GameObject Item;
+	public GameObject Effect;
+}
+
 public class UIEventCtrl : MonoBehaviour {
 
 	public GameObject PlayUI;
