@@ -23,7 +23,8 @@ public class TitleTests
     {
         using (var s = new Session())
         {
-            string output = s.Run("wait 1", "send UIEvent CallGameCenterUI", "send UIEvent CallBackBT");
+            s.Run("wait 1", "send UIEvent CallGameCenterUI", "send UIEvent CallBackBT");
+            string output = s.Text;
             int created = output.IndexOf("[banner] created");
             int shown = output.IndexOf("[banner] shown");
             int hidden = output.IndexOf("[banner] hidden");
@@ -37,7 +38,8 @@ public class TitleTests
     {
         using (var s = new Session())
         {
-            Assert.Contains("[music] play bgm_title", s.Run("wait 1", "send UIEvent CallOptionUI"));
+            s.Run("wait 1", "send UIEvent CallOptionUI");
+            Assert.Contains("[music] play bgm_title", s.Text);
             SoundBT bt = Title().OptionBT;
             Assert.True(bt.BGM_On.activeSelf && bt.FX_On.activeSelf);
             Assert.Contains("[music] stop", s.Run("send UIEvent CallBGMOff", "send UIEvent CallFxOff"));
@@ -173,9 +175,9 @@ public class TitleTests
     [Fact]
     public void TheScreenIsFittedKeptOnAndTheTitleEffectsAnimate()
     {
+        Screen.sleepTimeout = SleepTimeout.SystemSetting;
         using (var s = new Session())
         {
-            Screen.sleepTimeout = SleepTimeout.SystemSetting;
             s.Run("wait 1");
             Assert.Equal(480f, Find("Background").GetComponent<exSprite>().width);
             Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
