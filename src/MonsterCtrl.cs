@@ -341,7 +341,7 @@ public class MonsterCtrl : MonoBehaviour {
 					m_DataCtrl.SaveGameData();
 
 					_PlayerCtrl.EventCtrl.RemoveIcon( "ShieldItem", true );
-					DeadCount = 0;
+					m_DeadCount = 0;
 					DeadCheck();
 				}
 				else {
