@@ -2,8 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
@@ -19,12 +17,7 @@ public class OnlineTests : IDisposable
     {
         if (users != null)
             File.WriteAllText(data, JsonSerializer.Serialize(new { Users = users, Scores = scores ?? new object[0] }));
-        var free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        server = GameServer.Server.Start(port, data);
-        proxy = "http://127.0.0.1:" + port;
+        server = Session.Serve(data, out proxy);
     }
 
     public void Dispose()

@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
@@ -40,6 +42,17 @@ public class Session : IDisposable
     }
 
     public string Text { get { return output.ToString(); } }
+
+    // The game server stand-in on a free port with this data file; proxy: where the game's requests go.
+    public static GameServer.Server Serve(string dataFile, out string proxy)
+    {
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        proxy = "http://127.0.0.1:" + port;
+        return GameServer.Server.Start(port, dataFile);
+    }
 
     public void Dispose()
     {
