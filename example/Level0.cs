@@ -20,8 +20,8 @@ public static class Level0
         SoundCtrl sound = Scene.Obj("SoundManager").AddComponent<SoundCtrl>();
         sound.SoundFiles = new AudioClip[22];
         for (int i = 0; i < sound.SoundFiles.Length; i++)
-            sound.SoundFiles[i] = Clip("sound_" + i);
-        sound.BGSoundFiles = new[] { Clip("bgm_title"), Clip("bgm_game") };
+            sound.SoundFiles[i] = Scene.Audio("sound_" + i);
+        sound.BGSoundFiles = new[] { Scene.Audio("bgm_title"), Scene.Audio("bgm_game") };
 
         Scene.Obj("Main Camera", null, 0, 0, "MainCamera").AddComponent<Camera>().orthographicSize = 400;
         Scene.Obj("CameraRatio").AddComponent<GameMgr>();
@@ -155,7 +155,7 @@ public static class Level0
         start.Actor1 = Actor("Actor1", anim, -120, 150);
         start.Actor2 = Actor("Actor2", anim, 120, 150);
         exSpriteAnimation cry = start.Actor2.AddComponent<exSpriteAnimation>();
-        cry.animations.Add(Anim("ch_female_cry"));
+        cry.animations.Add(Scene.Clip("ch_female_cry", 2));
         start.Monster1 = Actor("Monster1", anim, -100, 500, false);
         start.Monster2 = Actor("Monster2", anim, 100, 560, false);
         start.Player = Actor("Player", anim, 0, 450, false);
@@ -163,26 +163,11 @@ public static class Level0
         start.LodingActor = Actor("LodingActor", anim, 0, -200, false);
     }
 
-    static AudioClip Clip(string name)
-    {
-        AudioClip clip = new AudioClip();
-        clip.name = name;
-        return clip;
-    }
-
     static TextAsset Text(string name)
     {
         TextAsset text = new TextAsset();
         text.name = name;
         return text;
-    }
-
-    static exSpriteAnimClip Anim(string name)
-    {
-        exSpriteAnimClip clip = new exSpriteAnimClip();
-        clip.name = name;
-        clip.length = 2;
-        return clip;
     }
 
     static GameObject Sprite(string name, GameObject parent, string sprite, float x, float y)

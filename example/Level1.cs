@@ -40,7 +40,7 @@ public static class Level1
         GameObject outObj = Scene.Obj("OutCtrl", cam, 0, 1100);
         Scene.Box(outObj, 1200, 600);
         Sprite("TiltHint", cam, 0, -200, null, 0, 0).AddComponent<BeginGyro>();
-        GameObject cry = Sprite("CryActor", cam, 0, -500, null, 0, 0, Clip("ch_female_cry", 1));
+        GameObject cry = Sprite("CryActor", cam, 0, -500, null, 0, 0, Scene.Clip("ch_female_cry", 1));
         cry.GetComponent<exSpriteAnimation>().playAutomatically = true;
         cry.SetActive(false);
         FemaleCryMove cryMove = cry.AddComponent<FemaleCryMove>();
@@ -70,7 +70,7 @@ public static class Level1
         UILabel overGold = Scene.Label("OverGold", overUI, "0", 0, 0);
         Scene.Sprite<UISprite>("ReplayBT", overUI, "bt_replay", -0.3f, -0.3f);
         Scene.Sprite<UISprite>("MainMenuBT", overUI, "bt_menu", 0.3f, -0.3f);
-        GameObject overActor = Sprite("GameOverActor", overUI, 0, -0.15f, null, 0, 0, Clip("ch_gameover", 1));
+        GameObject overActor = Sprite("GameOverActor", overUI, 0, -0.15f, null, 0, 0, Scene.Clip("ch_gameover", 1));
 
         // Managers, before the objects whose Start uses them.
         DataCtrl data = Scene.Obj("DataManager").AddComponent<DataCtrl>();
@@ -81,8 +81,8 @@ public static class Level1
         data.Over_SilverLabel = overSilver;
         data.Over_GoldLabel = overGold;
         SoundCtrl sound = Scene.Obj("SoundManager").AddComponent<SoundCtrl>();
-        sound.SoundFiles = System.Array.ConvertAll(Sounds, Audio);
-        sound.BGSoundFiles = new[] { Audio("bgm_game_1"), Audio("bgm_game_2") };
+        sound.SoundFiles = System.Array.ConvertAll(Sounds, Scene.Audio);
+        sound.BGSoundFiles = new[] { Scene.Audio("bgm_game_1"), Scene.Audio("bgm_game_2") };
         Scene.Obj("EffectManager").AddComponent<EffectCtrl>();
         GameObject energyObj = Scene.Obj("EnergyManager");
         EnergyCtrl energyCtrl = energyObj.AddComponent<EnergyCtrl>();
@@ -100,7 +100,7 @@ public static class Level1
         GameObject tube = Sprite("Tube", null, 0, 0, "Tube", 140, 30);
         tube.AddComponent<TubeCtrl>().ShowEffect = Effect("TubeEffect");
         GameObject player = Sprite("Player", null, 0, 150, "Player", 40, 60,
-            Clip("ch_normal", 1), Clip("ch_jump", 1), Clip("ch_booster", 1), Clip("ch_dead", 1));
+            Scene.Clip("ch_normal", 1), Scene.Clip("ch_jump", 1), Scene.Clip("ch_booster", 1), Scene.Clip("ch_dead", 1));
         PlayerCtrl playerCtrl = player.AddComponent<PlayerCtrl>();
         playerCtrl.Tube = tube;
         playerCtrl.Player = player.GetComponent<exSprite>();
@@ -254,7 +254,7 @@ public static class Level1
         GameObject p = Pattern(name);
         Foot(p, "Normal", 0, 300, TYPE.NORMAL);
         Coin(p, 0, 200, CoinCtrl.TYPE.SILVER);
-        GameObject pad = Sprite("Jumper", p, 0, 100, "Item", 60, 20, Clip("jumper", 0.5f, "Remove"));
+        GameObject pad = Sprite("Jumper", p, 0, 100, "Item", 60, 20, Scene.Clip("jumper", 0.5f, "Remove"));
         JumperCtrl jumper = pad.AddComponent<JumperCtrl>();
         jumper.Speed = 8;
         jumper.Height = 13;
@@ -283,7 +283,7 @@ public static class Level1
 
     static FootHoldCtrl Foot(GameObject p, string name, float x, float y, TYPE type, MOVE move = MOVE.NONE, float dis = 0, float speed = 0)
     {
-        GameObject obj = Sprite(name, p, x, y, "FootHold", 100, 20, type == TYPE.BROKEN ? Clip("FoodHoldBroken", 0.5f) : null);
+        GameObject obj = Sprite(name, p, x, y, "FootHold", 100, 20, type == TYPE.BROKEN ? Scene.Clip("FoodHoldBroken", 0.5f) : null);
         FootHoldCtrl foot = obj.AddComponent<FootHoldCtrl>();
         foot.FootType = type;
         foot.MoveType = move;
@@ -329,7 +329,7 @@ public static class Level1
 
     static void RandomBox(GameObject p, float x, float y)
     {
-        RandomBoxCtrl box = Sprite("RandomBox", p, x, y, "Item", 60, 60, Clip("box_break", 0.04f, "Remove")).AddComponent<RandomBoxCtrl>();
+        RandomBoxCtrl box = Sprite("RandomBox", p, x, y, "Item", 60, 60, Scene.Clip("box_break", 0.04f, "Remove")).AddComponent<RandomBoxCtrl>();
         box.FadeTime = 0.02f;
         box.EatTime = 0.1f;
         box.HitEffect = hitEffect;
@@ -376,7 +376,7 @@ public static class Level1
     // The boosters float away and go on their own: OutCtrl leaves them (DontHideItem).
     static GameObject Booster(GameObject p, float x, float y)
     {
-        GameObject obj = Sprite("BoostItem", p, x, y, "DontHideItem", 50, 50, Clip("booster", 1), Clip("Ani_Booster", 1));
+        GameObject obj = Sprite("BoostItem", p, x, y, "DontHideItem", 50, 50, Scene.Clip("booster", 1), Scene.Clip("Ani_Booster", 1));
         Scene.Obj("Particle", obj).AddComponent<ParticleSystem>();
         BoostItemCtrl b = obj.AddComponent<BoostItemCtrl>();
         b.Height = 14;
@@ -402,7 +402,7 @@ public static class Level1
     // A monster moving from start to end (x for left and right, y above the pattern for up and down).
     static MonsterCtrl Monster(GameObject p, string name, float x, float y, DIR dir, float start, float end)
     {
-        GameObject obj = Sprite(name, p, x, y, "Enemy", 60, 60, Clip("monster_move", 1), Clip("monster_dead", 1));
+        GameObject obj = Sprite(name, p, x, y, "Enemy", 60, 60, Scene.Clip("monster_move", 1), Scene.Clip("monster_dead", 1));
         obj.AddComponent<DestroyCtrl>();
         MonsterCtrl m = obj.AddComponent<MonsterCtrl>();
         m.MoveType = dir;
@@ -456,7 +456,7 @@ public static class Level1
     // An effect that fades and goes when its clip ends.
     static GameObject Effect(string name)
     {
-        GameObject obj = Sprite(name, null, 0, 0, null, 0, 0, Clip(name, 0.3f, "Remove"));
+        GameObject obj = Sprite(name, null, 0, 0, null, 0, 0, Scene.Clip(name, 0.3f, "Remove"));
         obj.GetComponent<exSpriteAnimation>().playAutomatically = true;
         obj.AddComponent<CoinEffectCtrl>().FadeTime = 0.02f;
         return obj;
@@ -482,19 +482,5 @@ public static class Level1
         if (w > 0)
             Scene.Box(obj, w, h);
         return obj;
-    }
-
-    // A clip; its event, when given, comes at its end.
-    static exSpriteAnimClip Clip(string name, float length, string evt = null)
-    {
-        exSpriteAnimClip clip = new exSpriteAnimClip { name = name, length = length };
-        if (evt != null)
-            clip.events.Add(new exSpriteAnimClip.Event { time = length, function = evt });
-        return clip;
-    }
-
-    static AudioClip Audio(string name)
-    {
-        return new AudioClip { name = name };
     }
 }

@@ -40,6 +40,21 @@ public static class Scene
         return sprite;
     }
 
+    // A blank sound, known by its name.
+    public static AudioClip Audio(string name)
+    {
+        return new AudioClip { name = name };
+    }
+
+    // A sprite clip; its event, when given, comes at its end.
+    public static exSpriteAnimClip Clip(string name, float length, string evt = null)
+    {
+        exSpriteAnimClip clip = new exSpriteAnimClip { name = name, length = length };
+        if (evt != null)
+            clip.events.Add(new exSpriteAnimClip.Event { time = length, function = evt });
+        return clip;
+    }
+
     // A trigger box of the given size, centred on the object.
     public static BoxCollider Box(GameObject obj, float width, float height)
     {
