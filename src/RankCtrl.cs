@@ -566,6 +566,7 @@ public class RankCtrl : MonoBehaviour
 		}
 		
 		m_MaxItem = rootJobj.list.Count - 2;
+		m_PageCnt = 20;
 		if(m_MaxItem <= m_MinItem)
 		{
 			m_PageCnt = m_MaxItem;

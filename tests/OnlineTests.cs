@@ -178,4 +178,27 @@ public class OnlineTests : IDisposable
             Assert.Contains("[dialog] Error: ", s.Run("send UIEvent CallTotalRank"));
         }
     }
+
+    [Fact]
+    public void ALongRankingPagesAgainAfterAShortOne()
+    {
+        var users = new List<object> { User(1, "dev1", "Diver1") };
+        var scores = new List<object> { new { UserSN = 1, Score = 10, Time = DateTime.UtcNow } };
+        for (int i = 2; i <= 40; i++)
+        {
+            users.Add(User(i, "dev" + i, "Diver" + i));
+            scores.Add(new { UserSN = i, Score = 1000 - i, Time = DateTime.UtcNow.AddDays(-7) });
+        }
+        Serve(users, scores);
+        using (var s = new Session(Device("dev1"), proxy))
+        {
+            s.Run("wait 1", "send UIEvent CallGameCenterUI", "wait 1");
+            Transform grid = GameObject.Find("RankManager").GetComponent<RankCtrl>().Grid.transform;
+            Assert.Equal(1, grid.childCount);
+            s.Run("send UIEvent CallBestRank", "wait 1");
+            Assert.Equal(20, grid.childCount);
+            s.Run("scroll ScrollBar 1");
+            Assert.Equal("31", grid.GetChild(grid.childCount - 1).Find("Number_Label").GetComponent<UILabel>().text);
+        }
+    }
 }
