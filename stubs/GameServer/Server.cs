@@ -78,6 +78,7 @@ namespace GameServer
                 return 1;
             }
             Start(int.Parse(args[0]), args[1]);
+            Console.WriteLine("[server] listening on port " + args[0]);
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }
