@@ -143,7 +143,7 @@ public static class Level1
         // The patterns and their manager; OutCtrl above the screen sets the next ones.
         FootManager feet = Scene.Obj("FootManager").AddComponent<FootManager>();
         feet.BG = background.GetComponent<exSprite>();
-        feet.ColorList = new[] { Tint(1, 0.85f, 0.92f, 1), Tint(3, 0.7f, 0.82f, 0.95f), Tint(5, 0.55f, 0.68f, 0.9f) };
+        feet.ColorList = new[] { Tint(1, 0.85f, 0.92f, 1), Tint(3, 0.7f, 0.82f, 0.95f), Tint(5, 0.65f, 0.68f, 0.9f) };
         feet.StartPattern = new[] { StartPattern() };
         feet.Pattern = new[] { LowPattern("Pattern1", true), LowPattern("Pattern2", false) };
         feet.TargetEvent = new[]
@@ -208,7 +208,7 @@ public static class Level1
             m.RndEndPos = new Vector2(130, -50);
         }
         else
-            Monster(p, "MonsterLeft", 200, -150, DIR.LEFT, 120, 230);
+            Monster(p, "MonsterLeft", 200, -150, DIR.LEFT, 230, 120);
         return p;
     }
 

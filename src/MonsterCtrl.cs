@@ -107,6 +107,7 @@ public class MonsterCtrl : MonoBehaviour {
 
 		m_Dir = (m_TargetPos - transform.position).normalized;
 
+		m_Sprite = GetComponent< exSprite >();
 		if( _BackDir.x != m_Dir.x ) {
 			if( m_Dir.x < 0.0f && m_Sprite.isHFlipped ) {
 				m_Sprite.HFlip();

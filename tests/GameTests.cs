@@ -3,6 +3,7 @@
 // centre column; tilt, taps and the seeded PlayerPrefs reach the rest.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -201,6 +202,11 @@ public class GameTests
             Assert.Equal(1, Data.BossMonsterKilled);
             Until(s, () => Data.MonsterKilled == 2, 5);
             Assert.Equal(PlayerCtrl.STATE.GOD, Player.PlayState);
+            GameObject random = null;
+            Until(s, () => (random = Find("Pattern1/MonsterRandom")) != null, 15);
+            s.Run("wait 0.02");
+            Assert.Contains(Camera.mainCamera.transform.Cast<Transform>(),
+                t => t.name == "MonsterNavi(Clone)" && Mathf.Abs(t.position.x - Pos(random).x) < 1);
         }
     }
 
@@ -399,7 +405,15 @@ public class GameTests
             using (Session s = GameWith(proxy, "TotalGamesPalyedCount", 9))
             {
                 PlayerCtrl p = Player;
-                string output = Until(s, () => p.PlayState == PlayerCtrl.STATE.DEAD, 60);
+                exSprite bg = Find("Background").GetComponent<exSprite>();
+                Color before = bg.color;
+                string output = Until(s, () =>
+                {
+                    if (p.PlayState == PlayerCtrl.STATE.DEAD)
+                        return true;
+                    before = bg.color;
+                    return false;
+                }, 60);
                 output += s.Run("wait 0.5");
                 Assert.Contains("[music] stop", output);
                 Assert.Contains("[sound] play game_over", output);
@@ -407,7 +421,7 @@ public class GameTests
                 GameObject panel = Find("GameOverUI");
                 Assert.True(Pos(panel).y < 1.8f);
                 Assert.True(Find("CryActor"));
-                Assert.True(Find("Background").GetComponent<exSprite>().color.r < 0.8f);
+                Assert.True(bg.color.r < before.r - 0.05f);
                 Assert.True(Alpha(GameObject.FindGameObjectWithTag("FootHold")) < 1);
                 output = Until(s, () => s.Text.Contains("[dialog]"), 2);
                 Assert.Equal(0, Pos(panel).y, 3);
