@@ -26,9 +26,9 @@ public class GameTests
         return s;
     }
 
-    static PlayerCtrl Player { get { return Object.FindObjectOfType<PlayerCtrl>(); } }
-    static DataCtrl Data { get { return Object.FindObjectOfType<DataCtrl>(); } }
-    static EnergyCtrl Energy { get { return Object.FindObjectOfType<EnergyCtrl>(); } }
+    static PlayerCtrl Player { get { return Object.FindObjectOfType(typeof(PlayerCtrl)) as PlayerCtrl; } }
+    static DataCtrl Data { get { return Object.FindObjectOfType(typeof(DataCtrl)) as DataCtrl; } }
+    static EnergyCtrl Energy { get { return Object.FindObjectOfType(typeof(EnergyCtrl)) as EnergyCtrl; } }
     static GameObject Find(string path) { return GameObject.Find(path); }
     static string Label(string path) { return Find(path).GetComponent<UILabel>().text; }
     static Vector3 Pos(GameObject obj) { return obj.transform.position; }
@@ -100,10 +100,10 @@ public class GameTests
             for (int i = 0; i < 200; i++)
             {
                 s.Run("wait 0.02");
-                min = Mathf.Min(min, Pos(edge).x);
-                max = Mathf.Max(max, Pos(edge).x);
-                minX = Mathf.Min(minX, Pos(left).x);
-                maxY = Mathf.Max(maxY, Pos(up).y);
+                min = Math.Min(min, Pos(edge).x);
+                max = Math.Max(max, Pos(edge).x);
+                minX = Math.Min(minX, Pos(left).x);
+                maxY = Math.Max(maxY, Pos(up).y);
             }
             // Turns at the screen's edge (x 240) and after MoveDis (160); the column's movers too.
             Assert.InRange(max, 238, 242);
@@ -141,7 +141,7 @@ public class GameTests
             Assert.Equal(0.85f, bg.color.r, 3);
             Assert.Equal(0.92f, bg.color.g, 3);
             Until(s, () => Find("Pattern3") || Find("Pattern4"), 30);
-            Assert.Equal(4, Object.FindObjectOfType<FootManager>().Count - 1);
+            Assert.Equal(4, Find("FootManager").GetComponent<FootManager>().Count - 1);
             Until(s, () => Find("EnergyItem(Clone)"), 15);
             Assert.InRange(Energy.GetGageValue(), 0, 0.2f);
             Assert.Equal("FootHold", Find("EnergyItem(Clone)").transform.parent.tag);
@@ -226,7 +226,7 @@ public class GameTests
             Assert.False(item.GetComponent<Collider>().enabled);
             Assert.NotNull(item.GetComponent<RandomItemMove>());
             float alpha = 1;
-            Until(s, () => { alpha = Mathf.Min(alpha, Alpha(box)); return !box.activeSelf; }, 0.5f);
+            Until(s, () => { alpha = Math.Min(alpha, Alpha(box)); return !box.activeSelf; }, 0.5f);
             Assert.True(alpha < 1);
         }
     }
@@ -284,7 +284,7 @@ public class GameTests
             PlayerCtrl p = Player;
             Until(s, () => p.PlayState == PlayerCtrl.STATE.GOD, 25);
             s.Run("wait 0.1");
-            Transform shield = p.transform.Find("Shield");
+            Transform shield = Find("Player(Clone)/Shield").transform;
             float scale = shield.localScale.x;
             s.Run("wait 0.3");
             Assert.NotEqual(scale, shield.localScale.x);
@@ -339,7 +339,7 @@ public class GameTests
             Assert.Contains("[sound] play energy", Until(s, () => energy.GetGageValue() == 1, 12));
             Until(s, () => energy.GetGageValue() < 0.3f, 30);
             string output = s.Run("wait 1.6");
-            Assert.Equal(Color.red, energy.FrontGage.color);
+            Assert.Equal(new Color(1, 0, 0, 1), energy.FrontGage.color);
             Assert.Equal(3, output.Split("[sound] play low_battery").Length - 1);
             Assert.NotEqual(1, energy.EnegyImg.transform.localScale.x);
         }
@@ -468,7 +468,6 @@ public class GameTests
             Assert.Contains("[level] load 1", s.Run("send UIEvent CallResume", "send UIEvent CallReplay", "wait 2.1"));
             Assert.NotEqual(p, Player);
             Assert.Contains("[level] load 0", s.Run("send UIEvent CallPause", "send UIEvent CallMainMenu", "wait 2.1"));
-            Assert.Equal(0, Host.Level);
             Assert.Equal(1, Time.timeScale);
         }
     }

@@ -37,6 +37,15 @@ public class OnlineTests : IDisposable
         return new Dictionary<string, object> { ["DeviceID"] = id, ["IsNewUser"] = 0 };
     }
 
+    // A part of a ranking row by name, as RankCtrl looks it up.
+    static Transform Part(Transform row, string name)
+    {
+        foreach (Transform t in row)
+            if (t.name == name)
+                return t;
+        return null;
+    }
+
     static UITitleEventCtrl Title()
     {
         return GameObject.Find("UIEvent").GetComponent<UITitleEventCtrl>();
@@ -161,15 +170,15 @@ public class OnlineTests : IDisposable
             s.Run("wait 1", "send UIEvent CallGameCenterUI", "wait 1");
             RankCtrl rank = GameObject.Find("RankManager").GetComponent<RankCtrl>();
             Transform first = rank.Grid.transform.GetChild(0);
-            Assert.True(first.Find("Crown_1").gameObject.activeSelf);
-            Assert.Equal("Diver1", first.Find("Name_Label").GetComponent<UILabel>().text);
-            Assert.Equal(Color.yellow, rank.Grid.transform.GetChild(1).Find("Name_Label").GetComponent<UILabel>().color);
-            Assert.Equal("998", rank.MyRank.transform.Find("Distance_Label").GetComponent<UILabel>().text);
+            Assert.True(Part(first, "Crown_1").gameObject.activeSelf);
+            Assert.Equal("Diver1", Part(first, "Name_Label").GetComponent<UILabel>().text);
+            Assert.Equal(Color.yellow, Part(rank.Grid.transform.GetChild(1), "Name_Label").GetComponent<UILabel>().color);
+            Assert.Equal("998", Part(rank.MyRank.transform, "Distance_Label").GetComponent<UILabel>().text);
             Assert.StartsWith("Ends in : ", rank.WeekTimeLabel.text);
             Assert.NotEqual(Color.white, Title().RankBTs.WeekBT.color);
             int shown = rank.Grid.transform.childCount;
             s.Run("scroll ScrollBar 1");
-            string last = rank.Grid.transform.GetChild(rank.Grid.transform.childCount - 1).Find("Number_Label").GetComponent<UILabel>().text;
+            string last = Part(rank.Grid.transform.GetChild(rank.Grid.transform.childCount - 1), "Number_Label").GetComponent<UILabel>().text;
             Assert.True(int.Parse(last) > shown, last);
             s.Run("send UIEvent CallBestRank");
             Assert.NotEqual(Color.white, Title().RankBTs.BestBT.color);
@@ -198,7 +207,7 @@ public class OnlineTests : IDisposable
             s.Run("send UIEvent CallBestRank", "wait 1");
             Assert.Equal(20, grid.childCount);
             s.Run("scroll ScrollBar 1");
-            Assert.Equal("31", grid.GetChild(grid.childCount - 1).Find("Number_Label").GetComponent<UILabel>().text);
+            Assert.Equal("31", Part(grid.GetChild(grid.childCount - 1), "Number_Label").GetComponent<UILabel>().text);
         }
     }
 }

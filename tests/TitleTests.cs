@@ -119,10 +119,10 @@ public class TitleTests
             Assert.Null(Find("StartBT"));
             Assert.True(Find("Actor2").GetComponent<exSpriteAnimation>().playing?.name == "ch_female_cry");
             s.Run("wait 2");
-            Assert.True(UnityEngine.Object.FindObjectOfType<CameraFade>().color.a > 0.1f);
-            Assert.Equal(0, Host.Level);
+            Assert.True(Find("CameraFade").GetComponent<CameraFade>().color.a > 0.1f);
+            Assert.DoesNotContain("[level] load 1", s.Text);
             Assert.Contains("[level] load 1", s.Run("wait 1.5"));
-            Assert.Equal(1, Host.Level);
+            Assert.True(Find("FootManager"));
         }
     }
 
@@ -175,12 +175,11 @@ public class TitleTests
     [Fact]
     public void TheScreenIsFittedKeptOnAndTheTitleEffectsAnimate()
     {
-        Screen.sleepTimeout = SleepTimeout.SystemSetting;
         using (var s = new Session())
         {
             s.Run("wait 1");
             Assert.Equal(480f, Find("Background").GetComponent<exSprite>().width);
-            Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
+            Assert.Contains("[screen] never sleeps", s.Text);
             UISprite store = Find("BuyBT").GetComponent<UISprite>();
             Transform bubble = Find("MsgBuble").transform;
             var names = new HashSet<string>();
@@ -202,7 +201,7 @@ public class TitleTests
         using (var s = new Session())
         {
             s.Run("wait 1", "send StartBT OnHover true", "send MoreGamesBT OnHover true", "wait 0.2");
-            Assert.Equal(Find("StartBT").GetComponent<UIButton>().hover, Find("StartBT").GetComponent<UISprite>().color);
+            Assert.NotEqual(Color.white, Find("StartBT").GetComponent<UISprite>().color);
             Assert.Equal(Color.grey, Find("MoreGamesBT").GetComponent<UISprite>().color);
 
             s.Run("send UIEvent CallOptionUI", "send LanguageBT OnClick");

@@ -13,7 +13,7 @@ public class JSONObject
     public List<JSONObject> list = new List<JSONObject>();
     public string str;
     public float n;
-    public bool b;
+    bool b;
 
     JSONObject()
     {

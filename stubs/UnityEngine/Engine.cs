@@ -13,14 +13,12 @@ namespace UnityEngine
         internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static List<Object> toDestroy = new List<Object>();
-        internal static List<KeyValuePair<double, Object>> delayed = new List<KeyValuePair<double, Object>>();
         internal static Dictionary<int, Action> levels = new Dictionary<int, Action>();
         internal static Dictionary<string, Object> resources = new Dictionary<string, Object>();
         internal static Dictionary<(long, long), (Collider, Collider)> touching = new Dictionary<(long, long), (Collider, Collider)>();
         internal static double time;
         internal static float timeScale = 1;
         internal static int frame;
-        internal static int loadedLevel = -1;
         internal static int pendingLevel = -1;
         internal static AsyncOperation pendingOp;
         internal static bool quitting;
@@ -86,7 +84,7 @@ namespace UnityEngine
             Console.Out.WriteLine(e.GetType().Name + ": " + e.Message + " (" + at + ")");
         }
 
-        internal static void Send(GameObject go, string name, object arg, bool hasArg, SendMessageOptions options)
+        internal static void Send(GameObject go, string name, object arg, bool hasArg)
         {
             if (!go.activeInHierarchy)
             {
@@ -113,7 +111,7 @@ namespace UnityEngine
                     StartCoroutine((MonoBehaviour)c, e, name);
                 }
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!received)
             {
                 Debug.LogError("SendMessage " + name + " has no receiver!");
             }
@@ -258,14 +256,6 @@ namespace UnityEngine
 
         static void EndOfFrame()
         {
-            foreach (var d in delayed)
-            {
-                if (d.Key <= time + 1e-6)
-                {
-                    toDestroy.Add(d.Value);
-                }
-            }
-            delayed.RemoveAll(d => d.Key <= time + 1e-6);
             while (toDestroy.Count > 0)
             {
                 Object[] list = toDestroy.ToArray();
@@ -314,7 +304,6 @@ namespace UnityEngine
                 }
             }
             Cleanup();
-            loadedLevel = index;
             if (levels.TryGetValue(index, out Action build))
             {
                 build();
@@ -414,17 +403,9 @@ namespace UnityEngine
 
         // --- destruction ---
 
-        internal static void Destroy(Object o, float delay)
+        internal static void Destroy(Object o)
         {
-            if (ReferenceEquals(o, null) || o.destroyed)
-            {
-                return;
-            }
-            if (delay > 0)
-            {
-                delayed.Add(new KeyValuePair<double, Object>(time + delay, o));
-            }
-            else if (!toDestroy.Contains(o))
+            if (!ReferenceEquals(o, null) && !o.destroyed && !toDestroy.Contains(o))
             {
                 toDestroy.Add(o);
             }
@@ -558,7 +539,7 @@ namespace UnityEngine
         }
 
         // The fields the engine keeps of an object: all of its own classes' (but [NonSerialized]);
-        // of script classes the public and [SerializeField] ones.
+        // of script classes the public ones.
         static FieldInfo[] Fields(Type type)
         {
             if (!fieldCache.TryGetValue(type, out FieldInfo[] fields))
@@ -569,7 +550,7 @@ namespace UnityEngine
                     bool engine = t.Assembly == typeof(Object).Assembly;
                     foreach (FieldInfo f in t.GetFields(Declared))
                     {
-                        if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (engine || f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                        if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (engine || f.IsPublic))
                         {
                             list.Add(f);
                         }
@@ -657,7 +638,7 @@ namespace UnityEngine
                     {
                         Vector3 s = go.transform.lossyScale;
                         var half = new Vector3(Math.Abs(b.size.x * s.x), Math.Abs(b.size.y * s.y), 0) / 2;
-                        boxes.Add((b, go.transform.TransformPoint(b.center), half));
+                        boxes.Add((b, go.transform.position, half));
                     }
                 }
             }

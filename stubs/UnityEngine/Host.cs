@@ -1,4 +1,4 @@
-// Stands in for what the engine's player does on its own: levels, frames, input, pause and quit.
+// Stands in for what the engine's player does on its own: levels, frames, input and quit.
 using System;
 using System.Collections.Generic;
 
@@ -18,14 +18,12 @@ namespace UnityEngine
             Engine.behaviours.Clear();
             Engine.coroutines.Clear();
             Engine.toDestroy.Clear();
-            Engine.delayed.Clear();
             Engine.levels.Clear();
             Engine.resources.Clear();
             Engine.touching.Clear();
             Engine.time = 0;
             Engine.timeScale = 1;
             Engine.frame = 0;
-            Engine.loadedLevel = -1;
             Engine.pendingLevel = -1;
             Engine.pendingOp = null;
             Engine.quitting = false;
@@ -68,8 +66,6 @@ namespace UnityEngine
 
         public static void Tilt(float x) { Input.tilt = new Vector3(x, Input.tilt.y, Input.tilt.z); }
 
-        public static void Pause(bool pause) { SendToScene("OnApplicationPause", pause); }
-
         public static List<GameObject> Roots()
         {
             return Engine.objects.FindAll(go => go.transform.parent == null && !go.template && !go.destroyed);
@@ -81,9 +77,7 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
-        public static int Level { get { return Engine.loadedLevel; } }
-
-        static void SendToScene(string method, params object[] args)
+        static void SendToScene(string method)
         {
             foreach (GameObject go in Engine.objects.ToArray())
             {
@@ -93,7 +87,7 @@ namespace UnityEngine
                     {
                         if (c is MonoBehaviour)
                         {
-                            Engine.Call(c, method, args);
+                            Engine.Call(c, method);
                         }
                     }
                 }

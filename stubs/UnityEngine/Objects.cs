@@ -5,12 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions
-    {
-        RequireReceiver,
-        DontRequireReceiver,
-    }
-
     public class Object
     {
         static long lastId;
@@ -68,10 +62,8 @@ namespace UnityEngine
             return Engine.Clone(original, position, rotation);
         }
 
-        public static void Destroy(Object obj) { Engine.Destroy(obj, 0); }
-        public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
-        public static void DestroyObject(Object obj) { Engine.Destroy(obj, 0); }
-        public static void DestroyObject(Object obj, float t) { Engine.Destroy(obj, t); }
+        public static void Destroy(Object obj) { Engine.Destroy(obj); }
+        public static void DestroyObject(Object obj) { Engine.Destroy(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -95,8 +87,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
     }
 
     public sealed class GameObject : Object
@@ -109,19 +99,13 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             trans = new Transform();
             trans.gameObject = this;
-            this.components.Add(trans);
+            components.Add(trans);
             Engine.objects.Add(this);
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
         }
 
         public Transform transform { get { return trans; } }
@@ -138,9 +122,6 @@ namespace UnityEngine
         }
 
         public Collider collider { get { return GetComponent<Collider>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
         public void SetActive(bool value)
         {
@@ -158,16 +139,13 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        public Component AddComponent(Type type)
+        Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                if (GetComponent(r.m_Type0) == null)
                 {
-                    if (t != null && GetComponent(t) == null)
-                    {
-                        AddComponent(t);
-                    }
+                    AddComponent(r.m_Type0);
                 }
             }
             var c = (Component)Activator.CreateInstance(type, true);
@@ -183,7 +161,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() where T : Component { return GetComponent(typeof(T)) as T; }
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             foreach (Component c in components)
             {
@@ -200,7 +178,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() where T : Component { return GetComponentInChildren(typeof(T)) as T; }
 
         // Self, then the children depth first; active objects only.
-        public Component GetComponentInChildren(Type type)
+        Component GetComponentInChildren(Type type)
         {
             if (!activeInHierarchy)
             {
@@ -222,49 +200,29 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
+        // Active objects only.
+        public T[] GetComponentsInChildren<T>() where T : Component
         {
-            return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)c);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            Collect(type, includeInactive, list);
+            var list = new List<T>();
+            Collect(list);
             return list.ToArray();
         }
 
-        void Collect(Type type, bool includeInactive, List<Component> list)
+        void Collect<T>(List<T> list) where T : Component
         {
-            if (!includeInactive && !activeInHierarchy)
+            if (!activeInHierarchy)
             {
                 return;
             }
-            list.AddRange(components.FindAll(type.IsInstanceOfType));
+            list.AddRange(GetComponents<T>());
             foreach (Transform child in trans.children)
             {
-                child.gameObject.Collect(type, includeInactive, list);
+                child.gameObject.Collect(list);
             }
         }
 
-        public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessage(string methodName, object value)
-        {
-            Engine.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            Engine.Send(this, methodName, value, true, options);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            Engine.Send(this, methodName, null, false, options);
-        }
+        public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false); }
+        public void SendMessage(string methodName, object value) { Engine.Send(this, methodName, value, true); }
 
         // Active objects only; a name, or a path "a/b" ("/a/b" from a root).
         public static GameObject Find(string name)
@@ -322,27 +280,12 @@ namespace UnityEngine
         }
 
         public Collider collider { get { return gameObjectRef.collider; } }
-        public AudioSource audio { get { return gameObjectRef.audio; } }
-        public Camera camera { get { return gameObjectRef.camera; } }
-        public ParticleSystem particleSystem { get { return gameObjectRef.particleSystem; } }
+        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
         public T GetComponent<T>() where T : Component { return gameObjectRef.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
-        public T[] GetComponents<T>() where T : Component { return gameObjectRef.GetComponents<T>(); }
         public T GetComponentInChildren<T>() where T : Component { return gameObjectRef.GetComponentInChildren<T>(); }
-        public Component GetComponentInChildren(Type type) { return gameObjectRef.GetComponentInChildren(type); }
-        public T[] GetComponentsInChildren<T>() where T : Component { return gameObjectRef.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return gameObjectRef.GetComponentsInChildren(type, includeInactive);
-        }
 
         public void SendMessage(string methodName) { gameObjectRef.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { gameObjectRef.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, options); }
     }
 
     public class Behaviour : Component
@@ -375,7 +318,6 @@ namespace UnityEngine
         public static void print(object message) { Debug.Log(message); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
@@ -393,15 +335,9 @@ namespace UnityEngine
                 }
             });
         }
-
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -412,37 +348,24 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal bool done;
-
-        public bool isDone { get { return done; } }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        internal Type m_Type0;
 
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent)
-        {
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-            : this(requiredComponent, requiredComponent2)
-        {
-            m_Type2 = requiredComponent3;
-        }
     }
 
     public sealed class AddComponentMenu : Attribute
@@ -451,19 +374,8 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        public readonly float min, max;
-
-        public RangeAttribute(float min, float max)
-        {
-            this.min = min;
-            this.max = max;
-        }
+        public RangeAttribute(float min, float max) { }
     }
 }

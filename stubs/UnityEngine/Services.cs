@@ -25,7 +25,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
         Space = 32,
     }
@@ -64,7 +63,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     // A 480 x 800 portrait device.
@@ -72,13 +70,17 @@ namespace UnityEngine
     {
         public static int width { get { return 480; } }
         public static int height { get { return 800; } }
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+
+        // The device's sleep setting: printed, as there is no device.
+        public static int sleepTimeout
+        {
+            set { Console.Out.WriteLine(value == SleepTimeout.NeverSleep ? "[screen] never sleeps" : "[screen] sleeps after " + value + " s"); }
+        }
     }
 
     // Orthographic only.
     public sealed class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
         public float nearClipPlane = 0.3f;
 
@@ -134,7 +136,6 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
-        public static int loadedLevel { get { return Engine.loadedLevel; } }
 
         // From LANGUAGE or LANG ("ko_KR.UTF-8"); English when unknown.
         public static SystemLanguage systemLanguage
@@ -235,7 +236,6 @@ namespace UnityEngine
 
         public string text { get; } = "";
         public string error { get; }
-        public bool isDone { get { return true; } }
 
         public WWW(string url) : this(url, (WWWForm)null) { }
 
@@ -318,10 +318,6 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public string text { get; }
-
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { this.text = text; }
     }
 
     // No output device: each call prints a line.
@@ -365,10 +361,9 @@ namespace UnityEngine
         public bool enabled = true;
     }
 
-    // Overlap is checked in x and y.
+    // Centred on its object; overlap is checked in x and y.
     public sealed class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
     }
 

@@ -4,8 +4,8 @@ using UnityEngine;
 public class UIButtonColor : MonoBehaviour
 {
     public GameObject tweenTarget;
-    public Color hover = new Color(0.8f, 0.8f, 1f, 1f);
-    public Color pressed = Color.grey;
+    Color hover = new Color(0.8f, 0.8f, 1f, 1f);
+    Color pressed = Color.grey;
     Color mColor;
     bool mStarted;
 

@@ -4,7 +4,7 @@ using UnityEngine;
 public class UISlider : MonoBehaviour
 {
     public GameObject eventReceiver;
-    public string functionName = "OnSliderChange";
+    string functionName = "OnSliderChange";
     float mValue = 1f;
 
     public float sliderValue
