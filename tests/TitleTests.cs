@@ -201,7 +201,7 @@ public class TitleTests
         using (var s = new Session())
         {
             s.Run("wait 1", "send StartBT OnHover true", "send MoreGamesBT OnHover true", "wait 0.2");
-            Assert.NotEqual(Color.white, Find("StartBT").GetComponent<UISprite>().color);
+            Assert.Equal(new Color(0.8f, 0.8f, 1f, 1f), Find("StartBT").GetComponent<UISprite>().color);
             Assert.Equal(Color.grey, Find("MoreGamesBT").GetComponent<UISprite>().color);
 
             s.Run("send UIEvent CallOptionUI", "send LanguageBT OnClick");
