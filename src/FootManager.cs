@@ -78,6 +78,17 @@ public class FootManager : MonoBehaviour
 	
 		return -1;
 	}
+
+	int FreeCount(GameObject[] list)
+	{
+		int cnt = 0;
+		for(int i = 0; i < list.Length; i++)
+		{
+			if(!list[i].activeInHierarchy)
+				cnt++;
+		}
+		return cnt;
+	}
 	
 	void ChildSetActive(GameObject obj, bool active)
 	{		
@@ -91,7 +102,7 @@ public class FootManager : MonoBehaviour
 	private GameObject GetDefaultPattern()
 	{
 		int index = GetRandomPatt(Pattern, 0, Pattern.Length);
-		while(m_PrevIndex == index)
+		while(m_PrevIndex == index && FreeCount(Pattern) > 1)
 		{
 			index = GetRandomPatt(Pattern, 0, Pattern.Length);
 		}
@@ -183,7 +194,7 @@ public class FootManager : MonoBehaviour
 			}
 			else
 			{
-				while(m_PrevIndex == index)
+				while(m_PrevIndex == index && FreeCount(CurrPattern.Pattern) > 1)
 				{
 					index = GetRandomPatt(CurrPattern.Pattern, 0, CurrPattern.Pattern.Length);
 				}
@@ -197,7 +208,7 @@ public class FootManager : MonoBehaviour
 		else
 		{
 			int index = GetRandomPatt(Pattern, 0, Pattern.Length);
-			while(m_PrevIndex == index)
+			while(m_PrevIndex == index && FreeCount(Pattern) > 1)
 			{
 				index = GetRandomPatt(Pattern, 0, Pattern.Length);
 			}
