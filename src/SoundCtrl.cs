@@ -41,7 +41,7 @@ public class SoundCtrl : MonoBehaviour
 		if(index < 0 || SoundFiles.Length <= index)
 			return;
 				
-		if(m_DataCtrl.FX == false)
+		if(m_DataCtrl != null && m_DataCtrl.FX == false)
 			return;	
 
 		audio.PlayOneShot(SoundFiles[index]);
@@ -52,7 +52,7 @@ public class SoundCtrl : MonoBehaviour
 		if(index < 0 || BGSoundFiles.Length <= index)
 			return;
 		
-		if(m_DataCtrl.BGM == false)
+		if(m_DataCtrl != null && m_DataCtrl.BGM == false)
 			return;	
 		
 		audio.clip = BGSoundFiles[index];		
