@@ -42,8 +42,7 @@ public class BGActorMove : MonoBehaviour {
 
     private Vector3 MoveDir;
     /// <summary>
-    /// Cross-axis coordinate reused on each respawn; Start takes it from the current position for
-    /// RIGHT, UP and DOWN.
+    /// Cross-axis coordinate reused on each respawn; Start takes it from the current position.
     /// </summary>
     private float OldPos;
 
@@ -61,7 +60,7 @@ public class BGActorMove : MonoBehaviour {
         Sprite = GetComponent<exSprite>();
         switch (MoveType)
         {
-            case MOVE_DIR.LEFT: MoveDir = Vector3.right * -1; break;
+            case MOVE_DIR.LEFT: MoveDir = Vector3.right * -1; OldPos = transform.position.y; break;
             case MOVE_DIR.RIGHT: MoveDir = Vector3.right; OldPos = transform.position.y; break;
             case MOVE_DIR.UP: MoveDir = Vector3.up; OldPos = transform.position.x; break;
             case MOVE_DIR.DOWN: MoveDir = Vector3.up * -1; OldPos = transform.position.x; break;
@@ -99,9 +98,9 @@ public class BGActorMove : MonoBehaviour {
 
         if (!IsFade)
         {
-            // Vertical limits are measured from the parent's y, while horizontal limits compare
-            // against absolute world x.
-            float moveValue = transform.parent.position.y + EndPos;
+            // Vertical limits are measured from the parent's y (0 without a parent), while
+            // horizontal limits compare against absolute world x.
+            float moveValue = (transform.parent ? transform.parent.position.y : 0.0f) + EndPos;
             switch (MoveType)
             {
                 case MOVE_DIR.LEFT: if (transform.position.x < EndPos) { IsFade = true; state = STATE.HIDE; } break;

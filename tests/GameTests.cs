@@ -501,6 +501,8 @@ public class GameTests
             float x = Pos(fish).x;
             s.Run("wait 1");
             Assert.True(Pos(fish).x < x && Alpha(fish) > 0);
+            Until(s, () => Pos(fish).x > x, 15);
+            Assert.InRange(fish.transform.localPosition.y, 150, 450);
         }
     }
 
