@@ -47,6 +47,7 @@ public class FootHoldCtrl : MonoBehaviour
 
 	private Vector3 m_StartPos;
 	private Vector3 m_StartDir;
+	private MOVE_TYPE m_StartType;
 
 	private bool m_IsDead;
 	private int m_StepCount;
@@ -205,12 +206,14 @@ public class FootHoldCtrl : MonoBehaviour
 		{
 			m_StartPos = transform.localPosition;
 			m_StartDir = MoveDir;
+			m_StartType = MoveType;
 			m_Init = true;
 		}
 		else
 		{
 			transform.localPosition = m_StartPos;
 			MoveDir = m_StartDir;
+			MoveType = m_StartType;
 			
 		}
 		
