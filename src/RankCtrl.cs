@@ -433,7 +433,7 @@ public class RankCtrl : MonoBehaviour
 			}
 			msg="Ends in : ";	
 			int weektime = m_WeekTime;
-			if(weektime > Day)
+			if(weektime >= Day)
 			{
 				string day = "day";
 				if(weektime / Day > 1)
@@ -452,7 +452,7 @@ public class RankCtrl : MonoBehaviour
 				msg += "0day ";	
 			}
 			
-			if(weektime > Hour)
+			if(weektime >= Hour)
 			{
 				msg += (weektime / Hour )+ "h ";
 				weektime %= Hour;
@@ -462,7 +462,7 @@ public class RankCtrl : MonoBehaviour
 				msg += "0h ";	
 			}		
 			
-			if(weektime > Minute)
+			if(weektime >= Minute)
 			{
 				msg += (weektime / Minute )+ "m ";
 				weektime %= Minute;
