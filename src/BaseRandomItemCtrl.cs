@@ -108,7 +108,7 @@ public class BaseRandomItemCtrl : MonoBehaviour {
             sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, sprite.color.a - 0.01f);
             yield return new WaitForSeconds(0.01f);
         }
-        this.transform.lossyScale.Set(endsize, endsize, endsize);
+        this.transform.localScale = new Vector3(endsize, endsize, endsize);
 
         DestroyObject(this.gameObject);
     }

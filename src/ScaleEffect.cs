@@ -50,7 +50,7 @@ public class ScaleEffect : MonoBehaviour
 										sprite.color.a - Time);
 			yield return new WaitForSeconds(Time);
 		}
-		transform.lossyScale.Set(endsize, endsize, endsize);
+		transform.localScale = new Vector3(endsize, endsize, endsize);
 		DestroyObject(this.gameObject);
 	}
 	
