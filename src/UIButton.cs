@@ -33,12 +33,12 @@ public class UIButton : UIButtonColor
 		get
 		{
 			Collider col = collider;
-			return (bool)col && col.enabled;
+			return col && col.enabled;
 		}
 		set
 		{
 			Collider col = collider;
-			if (!(bool)col) return;
+			if (!col) return;
 			
 			if (col.enabled != value)
 			{
