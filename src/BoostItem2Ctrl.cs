@@ -1,9 +1,9 @@
 /*
  * Turns a touched booster pickup into a boost on the player. On the first touch while the player
- * is NORMAL, it spawns a hit effect and clones itself. It strips RandomItemMove from the clone and
- * makes the clone the booster visual, 70 units above the player. It then sets the player's boost
- * state, speed, height and jump, and deactivates itself. Remove, called on the attached clone,
- * lets it float away and destroys it after 3 seconds.
+ * is in NONE state, it spawns a hit effect and clones itself. It strips RandomItemMove from the
+ * clone and makes the clone the booster visual, 70 units above the player. It then sets the
+ * player's boost state, speed, height and jump, and deactivates itself. Remove, called on the
+ * attached clone, lets it float away and destroys it after 3 seconds.
  */
 using UnityEngine;
 using System.Collections;
@@ -63,8 +63,8 @@ public class BoostItem2Ctrl : MonoBehaviour {
 
         if (m_playerctrl == null) return;
 
-        // If the player is not NORMAL, the pickup is only hidden and no effect is applied.
-        if (m_playerctrl.PlayState != PlayerCtrl.STATE.NORMAL)
+        // If the player is not in NONE state, the pickup is only hidden and no effect is applied.
+        if (m_playerctrl.PlayState != PlayerCtrl.STATE.NONE)
         {
             gameObject.SetActive(false);
             return;

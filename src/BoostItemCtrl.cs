@@ -1,8 +1,8 @@
 /*
- * Turns a touched booster pickup into a boost. On the first touch while the player is NORMAL, it
- * spawns a hit effect, starts particles and sound, and plays its animation. It then attaches
- * itself 70 units above the player and sets the player's boost state, speed, height and jump.
- * Remove later lets it float upward and destroys it after 3 seconds.
+ * Turns a touched booster pickup into a boost. On the first touch while the player is in NONE
+ * state, it spawns a hit effect, starts particles and sound, and plays its animation. It then
+ * attaches itself 70 units above the player and sets the player's boost state, speed, height and
+ * jump. Remove later lets it float upward and destroys it after 3 seconds.
  */
 using UnityEngine;
 using System.Collections;
@@ -51,7 +51,7 @@ public class BoostItemCtrl : MonoBehaviour {
         if (m_playerctrl == null) return;
 
         // If the player is already in another state, the pickup is destroyed with no effect.
-        if (m_playerctrl.PlayState != PlayerCtrl.STATE.NORMAL)
+        if (m_playerctrl.PlayState != PlayerCtrl.STATE.NONE)
         {
             DestroyObject(this.gameObject);
             return;

@@ -121,7 +121,7 @@ public class FootHoldCtrl : MonoBehaviour
 		if(player.IsDownMove)
 			return;
 
-		if(player.PlayState != PlayerCtrl.STATE.NORMAL && player.PlayState != PlayerCtrl.STATE.GOD)
+		if(player.PlayState != PlayerCtrl.STATE.NONE && player.PlayState != PlayerCtrl.STATE.GOD)
 			return;
 
 		if(FootType == TYPE.NORMAL || FootType == TYPE.COUNT || FootType == TYPE.LOW || FootType == TYPE.LOW_COUNT)

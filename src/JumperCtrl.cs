@@ -1,6 +1,6 @@
 /*
  * Acts as a springboard pad that launches the player once when touched. It fires only if the
- * player is moving or in GOD state, is not moving down, and is at or below the pad's height. It
+ * player is in NONE or GOD state, is not moving down, and is at or below the pad's height. It
  * then plays a sound, turns off its collider so it cannot fire again, plays its animation and
  * passes Speed and Height to the player's jump. OnEnable restores the sprite and collider so a
  * reused pad works again.
@@ -57,7 +57,7 @@ public class JumperCtrl : MonoBehaviour
         if(other.tag != "Player")
             return;
 
-        if(m_Actor.PlayState != PlayerCtrl.STATE.MOVE && m_Actor.PlayState != PlayerCtrl.STATE.GOD)
+        if(m_Actor.PlayState != PlayerCtrl.STATE.NONE && m_Actor.PlayState != PlayerCtrl.STATE.GOD)
             return;
 
         if(m_Actor.IsDownMove || m_Actor.transform.position.y > transform.position.y)

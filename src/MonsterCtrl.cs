@@ -271,7 +271,7 @@ public class MonsterCtrl : MonoBehaviour {
 
 		PlayerCtrl _PlayerCtrl = other.gameObject.GetComponent<PlayerCtrl>();
 
-		if( _PlayerCtrl.PlayState != PlayerCtrl.STATE.NORMAL ) {
+		if( _PlayerCtrl.PlayState != PlayerCtrl.STATE.NONE ) {
 			return;
 		}
 
@@ -299,7 +299,7 @@ public class MonsterCtrl : MonoBehaviour {
 	void PlayerProcessing( GameObject obj ) {
 		PlayerCtrl _PlayerCtrl = obj.GetComponent<PlayerCtrl>();
 		
-		if( _PlayerCtrl.PlayState != PlayerCtrl.STATE.NORMAL && _PlayerCtrl.PlayState != PlayerCtrl.STATE.GOD ) {
+		if( _PlayerCtrl.PlayState != PlayerCtrl.STATE.NONE && _PlayerCtrl.PlayState != PlayerCtrl.STATE.GOD ) {
 			return;
 		}
 

@@ -9,8 +9,6 @@ public class PlayerCtrl : MonoBehaviour
         BOOSTER,
         GOD,
         DEAD,
-        NORMAL = NONE,
-        MOVE = NONE,
     };
 
     public enum PLAYER_STATE

@@ -23,7 +23,7 @@ public class TubeCtrl : MonoBehaviour {
 		if(other.tag == "Player") {
 			if(other.transform.position.y < transform.position.y) {
 				PlayerCtrl player = other.gameObject.GetComponent<PlayerCtrl>();
-				if(player.PlayState != PlayerCtrl.STATE.NORMAL && player.PlayState != PlayerCtrl.STATE.GOD)  return;
+				if(player.PlayState != PlayerCtrl.STATE.NONE && player.PlayState != PlayerCtrl.STATE.GOD)  return;
 
 				m_isDead = true;
 				Action = true;
