@@ -148,7 +148,7 @@ public class FootHoldCtrl : MonoBehaviour
 				obj.transform.position = transform.position;
 			}
 			player.PushJump();
-			player.ChangeAni(1);
+			player.ChangeAni((int)PlayerCtrl.PLAYER_STATE.JUMP);
 		}
 		
 		if(player.m_IsBig && FootType != TYPE.BROKEN)

@@ -73,7 +73,7 @@ public class JumperCtrl : MonoBehaviour
 		m_Actor.Height = Height;
         m_Actor.PushJump();
 
-        m_Actor.ChangeAni(1);
+        m_Actor.ChangeAni((int)PlayerCtrl.PLAYER_STATE.JUMP);
     }
     
     void OnTriggerStay(Collider other)

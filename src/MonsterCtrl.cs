@@ -333,7 +333,7 @@ public class MonsterCtrl : MonoBehaviour {
 			_PlayerCtrl.Height = temp2;
 
 			_PlayerCtrl.PushJump();
-			_PlayerCtrl.ChangeAni( 1 );
+			_PlayerCtrl.ChangeAni( (int)PlayerCtrl.PLAYER_STATE.JUMP );
 		}
 		else {
 			if( _PlayerCtrl.PlayState != PlayerCtrl.STATE.GOD ) {

@@ -192,7 +192,7 @@ public class PlayerCtrl : MonoBehaviour
         Speed = BackupSpeed;
         Height = BackupHeight;
 
-        ChangeAni(0);
+        ChangeAni((int)PLAYER_STATE.NORMAL);
     }
 
     public void PushJump()
@@ -238,7 +238,7 @@ public class PlayerCtrl : MonoBehaviour
 
         PlayState = STATE.DEAD;
 
-        ChangeAni(3);
+        ChangeAni((int)PLAYER_STATE.DEAD);
 
         Collider coll = transform.GetComponent<Collider>();
         coll.enabled = false;
@@ -319,7 +319,7 @@ public class PlayerCtrl : MonoBehaviour
 
                 Height *= 2;
                 PushJump();
-                ChangeAni(1);
+                ChangeAni((int)PLAYER_STATE.JUMP);
 
                 StartCoroutine(ColliderActive(1));
             }

@@ -63,7 +63,7 @@ public class RandomBoxCtrl : MonoBehaviour
             if (other.gameObject.transform.position.y < transform.position.y)
             {
                 ctrl.PushJump();
-                ctrl.ChangeAni(1);
+                ctrl.ChangeAni((int)PlayerCtrl.PLAYER_STATE.JUMP);
                 return;
             }
         }
@@ -83,7 +83,7 @@ public class RandomBoxCtrl : MonoBehaviour
         else
         {
             ctrl.PushDrop();
-            ctrl.ChangeAni(0);
+            ctrl.ChangeAni((int)PlayerCtrl.PLAYER_STATE.NORMAL);
         }
     }
 

@@ -30,7 +30,7 @@ public class TubeCtrl : MonoBehaviour {
 				SoundCtrl.PlaySound(0);
 				player.ResetState();
 				player.PushJump();
-				player.ChangeAni(1);
+				player.ChangeAni((int)PlayerCtrl.PLAYER_STATE.JUMP);
 				StartCoroutine(Dead());
 			}
 		}
