@@ -89,18 +89,18 @@ public class MonsterCtrl : MonoBehaviour {
 	}
 
 	void SetRandomDir() {
-		float m_ParentPos = 0.0f;
+		float _ParentPos = 0.0f;
 		if( transform.parent ) {
-			m_ParentPos = transform.parent.position.y;
+			_ParentPos = transform.parent.position.y;
 		}
 
 		int _Dir = Random.Range( 1,5 );
 
 		switch( _Dir ) {
-			case 1: m_TargetPos = new Vector3( RndStartPos.x,	m_ParentPos + RndStartPos.y,	0.0f );  break;
-			case 2: m_TargetPos = new Vector3( RndEndPos.x,		m_ParentPos + RndEndPos.y,		0.0f );  break;
-			case 3: m_TargetPos = new Vector3( RndStartPos.x,	m_ParentPos + RndEndPos.y,		0.0f );  break;
-			case 4: m_TargetPos = new Vector3( RndEndPos.x,		m_ParentPos + RndStartPos.y,	0.0f );  break;
+			case 1: m_TargetPos = new Vector3( RndStartPos.x,	_ParentPos + RndStartPos.y,	0.0f );  break;
+			case 2: m_TargetPos = new Vector3( RndEndPos.x,		_ParentPos + RndEndPos.y,		0.0f );  break;
+			case 3: m_TargetPos = new Vector3( RndStartPos.x,	_ParentPos + RndEndPos.y,		0.0f );  break;
+			case 4: m_TargetPos = new Vector3( RndEndPos.x,		_ParentPos + RndStartPos.y,	0.0f );  break;
 		}
 
 		Vector3 _BackDir = m_Dir;
@@ -179,9 +179,9 @@ public class MonsterCtrl : MonoBehaviour {
 			}
 		}
 		else {	
-			float m_ParentPos = 0.0f;
+			float _ParentPos = 0.0f;
 			if( transform.parent ) {
-				m_ParentPos = transform.parent.position.y;
+				_ParentPos = transform.parent.position.y;
 			}
 			
 
@@ -203,15 +203,15 @@ public class MonsterCtrl : MonoBehaviour {
 				}
 				break;
 				case MOVE_DIR.UP:		
-				if( transform.position.y > m_ParentPos + EndPos ) {
-					transform.position = new Vector3( transform.position.x, m_ParentPos + EndPos, transform.position.z );
+				if( transform.position.y > _ParentPos + EndPos ) {
+					transform.position = new Vector3( transform.position.x, _ParentPos + EndPos, transform.position.z );
 					SetMoveDir( MOVE_DIR.DOWN );		
 					ChangePos();
 				}
 				break;
 				case MOVE_DIR.DOWN:		
-				if( transform.position.y < m_ParentPos + EndPos ) {
-					transform.position = new Vector3( transform.position.x, m_ParentPos + EndPos, transform.position.z );
+				if( transform.position.y < _ParentPos + EndPos ) {
+					transform.position = new Vector3( transform.position.x, _ParentPos + EndPos, transform.position.z );
 					SetMoveDir( MOVE_DIR.UP );
 					ChangePos();
 				}
@@ -319,18 +319,18 @@ public class MonsterCtrl : MonoBehaviour {
 			GameObject _eff = Instantiate( HitEffect ) as GameObject;
 			_eff.transform.position = obj.transform.position;
 
-			float temp1, temp2;
+			float _Speed, _Height;
 			if( DeadCheck() ) {
-				temp1 = ActorSpeed;
-				temp2 = ActorHeight;
+				_Speed = ActorSpeed;
+				_Height = ActorHeight;
 			}
 			else {
-				temp1 = _PlayerCtrl.Speed;
-				temp2 = _PlayerCtrl.Height * 0.7f;
+				_Speed = _PlayerCtrl.Speed;
+				_Height = _PlayerCtrl.Height * 0.7f;
 			}
 
-			_PlayerCtrl.Speed = temp1;
-			_PlayerCtrl.Height = temp2;
+			_PlayerCtrl.Speed = _Speed;
+			_PlayerCtrl.Height = _Height;
 
 			_PlayerCtrl.PushJump();
 			_PlayerCtrl.ChangeAni( (int)PlayerCtrl.PLAYER_STATE.JUMP );
