@@ -82,9 +82,6 @@ public class UIEventCtrl : MonoBehaviour {
 
 		if(m_Datactrl.UseBoostItem() == true) {
 		
-			Vector3 pos = player.transform.position;
-			pos -= new Vector3(0, -10, 0);
-
 			GameObject obj = Instantiate(BoostItem[index]) as GameObject;
 			
 			BoostItem2Ctrl script = obj.GetComponent<BoostItem2Ctrl>();
@@ -307,20 +304,14 @@ public class UIEventCtrl : MonoBehaviour {
 
 		m_Datactrl.IsReview = true;
 		m_Datactrl.SaveGameData();
-		
-		string text = "Please Game Review?";
 
-		GameCtrl.ShowMessageBox("AquaMan Review", text, true, "UIEvent", "CallBackReviewMessage");
+		GameCtrl.ShowMessageBox("AquaMan Review", "Please Game Review?", true, "UIEvent", "CallBackReviewMessage");
 	}
 	
 	private void CallBackReviewMessage() {
 		m_Datactrl.IsReview = true;
 		m_Datactrl.SaveGameData();
-		
-		string url = string.Empty;
 
-		url = "market://details?id=com.pribenex.aquamanlite";
-		
-		GameCtrl.ShowWeb(url);
+		GameCtrl.ShowWeb("market://details?id=com.pribenex.aquamanlite");
 	}
 }
