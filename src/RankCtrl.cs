@@ -57,7 +57,7 @@ public class RankCtrl : MonoBehaviour
 			
 			UserData userdata = new UserData();
 			userdata.Rank = (i + 1).ToString();
-			userdata.County = SystemLanguage.Korean.ToString();
+			userdata.Country = SystemLanguage.Korean.ToString();
 			userdata.Name = "teamcp"+i.ToString();
 			userdata.Distance = "10000"+i.ToString();
 			m_UserDataList.Add(userdata);
@@ -295,7 +295,7 @@ public class RankCtrl : MonoBehaviour
 				color = Color.yellow;
 			}
 			AddItem(m_UserDataList[i].Rank,
-					m_UserDataList[i].County,
+					m_UserDataList[i].Country,
 					m_UserDataList[i].Name,
 					m_UserDataList[i].Distance, color);
 		}	
@@ -335,7 +335,7 @@ public class RankCtrl : MonoBehaviour
 				color = Color.yellow;
 			}
 			AddItem(m_UserDataList[i].Rank,
-					m_UserDataList[i].County,
+					m_UserDataList[i].Country,
 					m_UserDataList[i].Name,
 					m_UserDataList[i].Distance, color);
 		}
@@ -561,7 +561,7 @@ public class RankCtrl : MonoBehaviour
 			m_UserDataList[i].Distance = Score.str;
 			
 			JSONObject Country = jobj.list[jobj.keys.IndexOf("NationType")] as JSONObject;		
-			m_UserDataList[i].County = Country.str;
+			m_UserDataList[i].Country = Country.str;
 			
 		}
 		
@@ -581,7 +581,7 @@ public class RankCtrl : MonoBehaviour
 				color = Color.yellow;
 			}
 			AddItem(m_UserDataList[i].Rank,
-					m_UserDataList[i].County,
+					m_UserDataList[i].Country,
 					m_UserDataList[i].Name,
 					m_UserDataList[i].Distance, color);
 		}		

@@ -9,7 +9,7 @@ namespace AssemblyCSharp
 	public class UserData
 	{
 		public string Rank;
-		public string County;
+		public string Country;
 		public string Name;
 		public string Distance;
 	}
