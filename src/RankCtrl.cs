@@ -132,8 +132,7 @@ public class RankCtrl : MonoBehaviour
 			}
 			else if(t.gameObject.name == "CountryImg")
 			{
-				UISprite countryimg = t.gameObject.GetComponent<UISprite>();
-				sprite = countryimg;
+				sprite = t.gameObject.GetComponent<UISprite>();
 			}	
 			else if(t.gameObject.name == "Crown_1")
 			{			
@@ -377,8 +376,7 @@ public class RankCtrl : MonoBehaviour
 			}
 			else if(t.gameObject.name == "CountryImg")
 			{
-				UISprite countryimg = t.gameObject.GetComponent<UISprite>();
-				sprite = countryimg;
+				sprite = t.gameObject.GetComponent<UISprite>();
 			}	
 			else if(t.gameObject.name == "Crown_1")
 			{			
